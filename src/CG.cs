@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Threading;
 using Chameleon.API;
 using BLSoft;
-using Telerik.WinControls.UI;
 
 namespace MiddleMan
 {

@@ -44,10 +44,10 @@ namespace MiddleMan
             {
                 // Each command opens its own TCP connection. The using block disposes the client
                 // created here, even if another thread has since reassigned the field.
-                using (client = ChameleonClient.CreateTcpClient(this, ip, port))
+                using (var connection = client = ChameleonClient.CreateTcpClient(this, ip, port))
                 {
-                    client.LoadProject(project);
-                    client.SetOnline(string.Empty, project, scene, content, true);
+                    connection.LoadProject(project);
+                    connection.SetOnline(string.Empty, project, scene, content, true);
                 }
             }
             catch (Exception ex)
@@ -61,9 +61,9 @@ namespace MiddleMan
         {
             try
             {
-                using (client = ChameleonClient.CreateTcpClient(this, ip, port))
+                using (var connection = client = ChameleonClient.CreateTcpClient(this, ip, port))
                 {
-                    client.Update(project, scene, content);
+                    connection.Update(project, scene, content);
                 }
             }
             catch (Exception ex)
@@ -76,9 +76,9 @@ namespace MiddleMan
         {
             try
             {
-                using (client = ChameleonClient.CreateTcpClient(this, ip, port))
+                using (var connection = client = ChameleonClient.CreateTcpClient(this, ip, port))
                 {
-                    client.SetOffline(project, scene);
+                    connection.SetOffline(project, scene);
                 }
             }
             catch (Exception ex)
